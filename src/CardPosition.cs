@@ -1,7 +1,6 @@
 /*
  * Shared card-game types: a card location given as texture coordinates, world position and surface
- * normal, plus suit and direction enums, jester animation indices with -1 for none, and a listener
- * for finished card animations.
+ * normal, plus the suit enum and jester animation indices with -1 for none.
  */
 using UnityEngine;
 
@@ -16,10 +15,6 @@ public enum CardSuit {
   Diamonds = 1, Hearts = 2, Clubs = 0, Spades = 3
 }
 
-public enum Direction {
-  Right, Left
-}
-
 public enum JesterAnimationIndex {
   NullAnimation = -1,
   FloatAnimation = 0,
@@ -29,8 +24,4 @@ public enum JesterAnimationIndex {
   Intro = 4,
   InteractAnimation = 5,
   Winning = 6
-}
-
-public interface CardViewAnimationListener {
-  void AllCardViewsHaveFinishedAnimating();
 }

@@ -33,7 +33,7 @@ public class ColourChangeButton : GazeButton
 
   public override PostSelectAction OnSelect(GameObject obj)
   {
-    SoundManager.instance.PlayFlipWaste();
+    SoundManager.instance.PlayFlipWaste(pressTime);
     StartCoroutine(AnimatePress());
     deckView.ChangeCardStyles(material);
     if (!gameState.IsPlaying)
