@@ -1,6 +1,6 @@
 /*
  * Sends analytics events for game start, reset and win, and for the app gaining or losing focus.
- * AppStateTracking forwards Unity's Start and focus callbacks to the static SolitaireTracking,
+ * AppStateTracking starts SimpleTracking once, then forwards Unity's Start and focus callbacks to the static SolitaireTracking,
  * whose IfPossible methods keep focus gained and focus lost events alternating. Static fields hold
  * the start times and the interaction counts recorded at focus gain and at game start, and end
  * events report elapsed time and count differences against them; -1 in a start time means nothing
@@ -14,6 +14,7 @@ public class AppStateTracking : MonoBehaviour
 
 	void Start()
 	{
+		SimpleTracking.Start(new SimpleTracking.Settings { productName = Application.productName, platform = Application.platform.ToString() });
 		SolitaireTracking.TrackApplicationFocusIfPossible();
 	}
 
