@@ -88,13 +88,13 @@ namespace UnityEngine
       get => m_Materials.Length > 0 ? m_Materials[0] : null;
       set { if (m_Materials.Length == 0) m_Materials = new Material[1]; m_Materials[0] = value; }
     }
-    // Like Unity, reading material gives this renderer its own copy of the first material.
+    // Like Unity, reading material gives this renderer its own copy of the first material, named "<name> (Instance)".
     bool owned;
     public Material material
     {
       get
       {
-        if (!owned) { if (m_Materials.Length == 0) m_Materials = new[] { new Material("Default") }; else m_Materials[0] = Instantiate(m_Materials[0]); owned = true; }
+        if (!owned) { if (m_Materials.Length == 0) m_Materials = new[] { new Material("Default") }; else { var source = m_Materials[0]; m_Materials[0] = Instantiate(source); m_Materials[0].name = source.name + " (Instance)"; } owned = true; }
         return m_Materials[0];
       }
       set { sharedMaterial = value; owned = true; }
