@@ -42,7 +42,7 @@ public static class Program
             {
                 case "help": Console.WriteLine(Help); break;
                 case "gaze": if (Gaze(arg)) Run(1.5f); break;
-                case "away": Camera.main.transform.rotation = Quaternion.LookRotation(Vector3.up); Run(0.5f); break;
+                case "away": Camera.main.transform.rotation = Quaternion.Euler(-80, 0, 0); Run(0.5f); break;
                 case "trigger": Trigger(); Run(0.5f); break;
                 case "back": OVRInput.PressButton(OVRInput.Button.Back); Run(0.1f); break;
                 case "key": Input.PressKey(ParseKey(arg)); Run(0.5f); break;
@@ -57,6 +57,7 @@ public static class Program
             }
             var after = Snapshot();
             foreach (var l in after.Except(before)) Console.WriteLine("  now " + l);
+            foreach (var l in before.Except(after).Where(l => !after.Any(a => a.Split(':', '=')[0] == l.Split(':', '=')[0]))) Console.WriteLine("  gone " + l);
             before = after;
         }
         Console.WriteLine(Application.hasQuit ? "Application has quit." : "Input ended.");
@@ -107,10 +108,12 @@ public static class Program
         var view = UnityEngine.Object.FindObjectOfType<SolitaireView>();
         if (view != null && view.SolitaireGame != null) lines.Add("game: " + view.SolitaireGame.Serialize());
         var state = UnityEngine.Object.FindObjectOfType<GameState>();
+        if (CardView.CardsAreBeingAnimated()) lines.Add("cards are moving");
         if (state != null) lines.Add("playing: " + state.IsPlaying + (state.ShowingPromotion ? ", showing promotion" : ""));
         var timer = UnityEngine.Object.FindObjectOfType<CrosshairTimer>();
-        if (timer != null && Physics.Raycast(new Ray(Camera.main.transform.position, Camera.main.transform.forward), out RaycastHit hit, Mathf.Infinity, timer.layerForImpact))
-            lines.Add("looking at: " + hit.collider.name);
+        var pointer = UnityEngine.Object.FindObjectOfType<OVRTrackedRemote>()?.transform ?? Camera.main?.transform;
+        if (timer != null && Physics.Raycast(new Ray(pointer.position, pointer.forward), out RaycastHit hit, Mathf.Infinity, timer.layerForImpact))
+            lines.Add((pointer == Camera.main.transform ? "looking at: " : "controller pointing at: ") + hit.collider.name);
         if (timer != null) lines.Add("crosshair: " + timer.InteractionState + ", selections by gaze " + CrosshairTimer.interactionCounts.gaze + ", by trigger " + CrosshairTimer.interactionCounts.button);
         foreach (var go in Engine.AllObjects.Where(o => o.activeInHierarchy && o.GetComponent<CardView>() == null))
         {

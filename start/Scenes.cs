@@ -119,7 +119,7 @@ public static class Scenes
         var pile = Obj(name, parent, position, typeof(T), button);
         pile.tag = "Highlightable";
         var place = Obj("Place", pile.transform, Vector3.zero, typeof(MeshRenderer));
-        place.AddComponent<BoxCollider>().size = new Vector3(0.06f, 0.001f, 0.09f);
+        place.AddComponent<BoxCollider>().size = new Vector3(0.06f, 0.09f, 0.001f);
         place.GetComponent<MeshRenderer>().sharedMaterial = PlaceMaterial;
         return pile;
     }
@@ -195,7 +195,7 @@ public static class Scenes
         var selector = waste.AddComponent<WastePileSelector>();
         selector.singleCardDrawPile = waste.transform.Find("Place").gameObject;
         selector.threeCardDrawPile = Obj("PlaceThree", waste.transform, new Vector3(0.02f, 0, 0), typeof(MeshRenderer));
-        selector.threeCardDrawPile.AddComponent<BoxCollider>().size = new Vector3(0.1f, 0.001f, 0.09f);
+        selector.threeCardDrawPile.AddComponent<BoxCollider>().size = new Vector3(0.1f, 0.09f, 0.001f);
         selector.threeCardDrawPile.GetComponent<MeshRenderer>().sharedMaterial = PlaceMaterial;
         for (int i = 0; i < 4; i++)
             Pile<FoundationView>("Foundation" + i, game.transform, new Vector3(0.0f + 0.09f * i, 0.8f, 0.9f), typeof(PileButton)).GetComponent<FoundationView>().number = i;
