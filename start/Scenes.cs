@@ -220,7 +220,7 @@ public static class Scenes
             switchCards[i].transform.localRotation = Quaternion.Euler(-90, 0, 0);
         }
         threeCardDraw.GetComponent<ThreeCardSwitchCardReplacer>().cards = switchCards;
-        var radio = Obj("Radio", game.transform, new Vector3(0.45f, 0.85f, 1.0f));
+        var radio = Obj("Radio", game.transform, new Vector3(0.6f, 0.85f, 0.9f));
         var toggle = Box("MusicButton", radio.transform, Vector3.zero, size, typeof(ToggleBackgroundMusicButton));
         AddGlow(toggle);
         var radioLight = Obj("RadioLight", radio.transform, new Vector3(0, 0.05f, 0), typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();

@@ -149,7 +149,8 @@ namespace UnityEngine
         if (t1 > tMin) { tMin = t1; axis = i; }
         tMax = Math.Min(tMax, t2);
       }
-      if (tMax < Math.Max(tMin, 0)) return false;
+      // A collider scaled to zero (NaN in local space) is not hit.
+      if (float.IsNaN(tMin) || float.IsNaN(tMax) || tMax < Math.Max(tMin, 0)) return false;
       float t = Math.Max(tMin, 0);
       var local = o + d * t + center;
       hit.point = transform.TransformPoint(local);

@@ -27,6 +27,8 @@ namespace UnityEngine
     /// <summary>Set once the application has quit; the host's frame loop stops then.</summary>
     public static bool hasQuit { get; private set; }
 
+    internal static void ResetSession() { wantsToQuit = null; hasQuit = false; }
+
     public static void Quit()
     {
       if (hasQuit) return;
