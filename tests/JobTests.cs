@@ -199,6 +199,25 @@ public class JobTests
     }
 
     [Fact]
+    public void AFailedUploadIsKeptAndSentByTheNextSession()
+    {
+        Session.Fresh();
+        string data = System.Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
+        Session.Load(Scenes.Game);
+        Application.Quit();
+        Session.RunUntil(() => Application.hasQuit);
+        Assert.Equal(0, PlayerPrefs.GetInt("tracking_unsent"));
+        Assert.Contains("core_app_start", PlayerPrefs.GetString("events_0"));
+        using var server = new Server();
+        Session.Fresh(data, server.Host);
+        Session.Load(Scenes.Game);
+        Application.Quit();
+        Session.RunUntil(() => Application.hasQuit);
+        Assert.Contains("tracking_request_failed i.response_code=0 i.batch=0", server.Received);
+        Assert.False(PlayerPrefs.HasKey("events_0"));
+    }
+
+    [Fact]
     public void JesterMovesWithTheGameAndWavesWhenLookedAt()
     {
         Session.Fresh();
