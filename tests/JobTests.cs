@@ -94,6 +94,19 @@ public class JobTests
     }
 
     [Fact]
+    public void CheatKeysMoveTheLastCardBetweenWasteAndFirstTableau()
+    {
+        Session.Fresh();
+        Session.NewGame();
+        string before = Session.Game, waste = Session.View.SolitaireGame.Waste.Cards[0].ToString();
+        Session.Key(KeyCode.Alpha1);
+        Assert.Empty(Session.View.SolitaireGame.Waste.Cards);
+        Assert.Equal(waste, Session.View.SolitaireGame.Tableaus[0].Cards[1].ToString());
+        Session.Key(KeyCode.Alpha2);
+        Assert.Equal(before, Session.Game);
+    }
+
+    [Fact]
     public void GameIsSavedAndResumedThroughPlayerPrefs()
     {
         Session.Fresh();
@@ -180,6 +193,22 @@ public class JobTests
         Assert.Single(Oculus.Platform.Application.launched.Skip(Oculus.Platform.Application.launched.Count - 1));
         Session.Select("Cross");
         Assert.False(Session.State.ShowingPromotion);
+    }
+
+    [Fact]
+    public void CachedPromotionsShowWithoutTheServer()
+    {
+        string data;
+        using (var server = new Server())
+        {
+            Session.Fresh(webHost: server.Host);
+            data = System.Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
+            Session.Load(Scenes.Game);
+            Session.RunUntil(() => Program.Find("PromotionButton") != null);
+        }
+        Session.Fresh(data);
+        Session.Load(Scenes.Game, 3f);
+        Assert.NotNull(Program.Find("PromotionButton"));
     }
 
     [Fact]
