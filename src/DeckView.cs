@@ -87,7 +87,7 @@ public class DeckView : MonoBehaviour {
 		}
 
 		// The remaining cards follow the dealt ones in deck order.
-		List<Card> leftOverCards = deck.Cards.GetRange(lastCardInDealt, deck.Cards.Count - lastCardInDealt);
+		List<Card> leftOverCards = deck.Cards.GetRange(lastCardInDealt + 1, deck.Cards.Count - lastCardInDealt - 1);
 		foreach (var c in leftOverCards)
 		{
 			cardQueue.Add(GetCardView(c));

@@ -112,6 +112,19 @@ public class RuleTests
     }
 
     [Fact]
+    public void DeckViewStacksEachCardOnceInItsOwnPlace()
+    {
+        Session.Fresh();
+        Session.Load(Scenes.Game);
+        var deck = Program.Find("Deck").transform;
+        var heights = Enumerable.Range(0, deck.childCount).Select(i => deck.GetChild(i))
+            .Where(t => t.GetComponent<CardView>() != null).Select(t => t.localPosition.z).ToList();
+        Assert.Equal(52, heights.Distinct().Count());
+        float distance = Session.View.GetComponent<DeckView>().stackedCardDistance;
+        Assert.Equal(new[] { -52 * distance, -distance }, new[] { heights.Min(), heights.Max() });
+    }
+
+    [Fact]
     public void ErrorCheckingTrackerCatchesMisuseThroughTheMultiTracker()
     {
         Session.Fresh();
