@@ -196,13 +196,15 @@ public class JobTests
     }
 
     [Fact]
-    public void CachedPromotionsShowWithoutTheServer()
+    public void APromotionListThatFailsToLoadIsFetchedNextTimeAndThenServedFromTheCache()
     {
-        string data;
+        Session.Fresh();
+        string data = System.Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
+        Session.Load(Scenes.Game, 3f);
+        Assert.Null(Program.Find("PromotionButton"));
         using (var server = new Server())
         {
-            Session.Fresh(webHost: server.Host);
-            data = System.Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
+            Session.Fresh(data, server.Host);
             Session.Load(Scenes.Game);
             Session.RunUntil(() => Program.Find("PromotionButton") != null);
         }
