@@ -277,7 +277,7 @@ public class JobTests
         Assert.True(Vector3.Distance(Program.Find("FollowingLight").transform.position, Camera.main.transform.position) < 0.01f);
         Assert.True(Vector3.Distance(Program.Find("Hud").transform.position, Camera.main.transform.position + Vector3.right * 0.5f) < 0.01f);
         Session.Key(KeyCode.G, 3f);
-        Assert.Contains("Beep", AudioSource.played.Last() ?? "Beep");
+        Assert.Contains(AudioSource.played, name => name != null && name.StartsWith("SineBeep"));
         Assert.Equal(2, PlayerPrefs.GetInt("slateNumber"));
         Session.Load(Scenes.Game);
         Assert.Single(Engine.AllObjects, o => o.GetComponent<CrossPromotionController>() != null);
