@@ -110,7 +110,7 @@ public class JobTests
     public void GameIsSavedAndResumedThroughPlayerPrefs()
     {
         Session.Fresh();
-        string data = System.Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
+        string data = Application.persistentDataPath;
         Session.NewGame();
         Session.Select("Stock");
         string game = Session.Game;
@@ -199,7 +199,7 @@ public class JobTests
     public void APromotionListThatFailsToLoadIsFetchedNextTimeAndThenServedFromTheCache()
     {
         Session.Fresh();
-        string data = System.Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
+        string data = Application.persistentDataPath;
         Session.Load(Scenes.Game, 3f);
         Assert.Null(Program.Find("PromotionButton"));
         using (var server = new Server())
@@ -221,8 +221,7 @@ public class JobTests
         Session.NewGame();
         Engine.Broadcast("OnApplicationFocus", false);
         Engine.Broadcast("OnApplicationFocus", true);
-        Application.Quit();
-        Session.RunUntil(() => Application.hasQuit);
+        Session.Quit();
         Assert.True(Application.hasQuit);
         string received = server.Received;
         foreach (var e in new[] { "core_app_start", "play_game_new", "nav_focus_lost", "nav_focus_gained", "PUT /Solitaire/" })
@@ -233,17 +232,15 @@ public class JobTests
     public void AFailedUploadIsKeptAndSentByTheNextSession()
     {
         Session.Fresh();
-        string data = System.Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
+        string data = Application.persistentDataPath;
         Session.Load(Scenes.Game);
-        Application.Quit();
-        Session.RunUntil(() => Application.hasQuit);
+        Session.Quit();
         Assert.Equal(0, PlayerPrefs.GetInt("tracking_unsent"));
         Assert.Contains("core_app_start", PlayerPrefs.GetString("events_0"));
         using var server = new Server();
         Session.Fresh(data, server.Host);
         Session.Load(Scenes.Game);
-        Application.Quit();
-        Session.RunUntil(() => Application.hasQuit);
+        Session.Quit();
         Assert.Contains("tracking_request_failed i.response_code=0 i.batch=0", server.Received);
         Assert.False(PlayerPrefs.HasKey("events_0"));
     }

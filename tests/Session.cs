@@ -57,6 +57,9 @@ static class Session
         for (var watch = Stopwatch.StartNew(); !condition() && watch.Elapsed.TotalSeconds < 10;) { Engine.Frame(); System.Threading.Thread.Sleep(2); }
     }
 
+    /// <summary>Quits the application and runs frames until tracking has let it quit.</summary>
+    public static void Quit() { Application.Quit(); RunUntil(() => Application.hasQuit); }
+
     public static void Key(KeyCode key, float seconds = 0.5f) { Input.PressKey(key); Program.Run(seconds); }
 }
 
