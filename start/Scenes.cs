@@ -1,8 +1,9 @@
 /*
  * Builds, from code, the two scenes the scripts expect (no scene files exist): the loader scene
- * with the GDPR board and the entitlement check, and the game scene with the table, piles, deck,
- * buttons, jester, sound, promotion board and tracking. Components are the real ones from src/;
- * the values set here are what an inspector would give them. Art is blank placeholders.
+ * with the GDPR board and the entitlement check (kept across the load), and the game scene with
+ * the table, piles, deck, buttons, jester, sound, promotion board and tracking. Components are the
+ * real ones from src/; the values set here are what an inspector would give them. Art is blank
+ * placeholders.
  */
 using System;
 using System.Reflection;
@@ -91,7 +92,9 @@ public static class Scenes
         Box("EnabledAcceptButton", board.transform, new Vector3(0.1f, -0.2f, 0), new Vector3(0.15f, 0.06f, 0.01f), typeof(AcceptButton));
         Box("DisabledAcceptButton", board.transform, new Vector3(0.1f, -0.2f, 0), new Vector3(0.15f, 0.06f, 0.01f));
         board.SetActive(false);
-        var entitlement = Obj("EntitlementCheck", loaderObject.transform, new Vector3(0, 0.3f, 0), typeof(EntitlementCheck));
+        // A root kept across the load, so a refused entitlement still quits in the game scene.
+        var entitlement = Obj("EntitlementCheck", null, new Vector3(0, 1.5f, 1.0f), typeof(EntitlementCheck));
+        UnityEngine.Object.DontDestroyOnLoad(entitlement);
         Obj("EntitlementText", entitlement.transform, Vector3.zero, typeof(TextMesh)).GetComponent<TextMesh>().text =
             "This copy is not entitled to run on this device. The application will close.";
     }

@@ -150,16 +150,27 @@ public class JobTests
         Assert.Equal(0, PlayerPrefs.GetInt("UserPlayedMusic"));
     }
 
-    [Fact]
-    public void EntitlementIsRefusedAndTheApplicationQuits()
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void EntitlementIsRefusedAndTheApplicationQuits(bool accept)
     {
         Session.Fresh();
+        float start = Time.time;
         Session.Load(Scenes.Loader);
         Assert.True(Program.Find("EntitlementText").activeInHierarchy);
-        Program.Run(7f);
+        if (accept)
+        {
+            Session.Select("CheckButton");
+            Session.Select("EnabledAcceptButton");
+        }
+        Program.Run(accept ? 3f : 6f);
+        Assert.Equal(accept ? Scenes.Game : Scenes.Loader, UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Assert.True(Program.Find("EntitlementText").activeInHierarchy);
         Assert.False(Application.hasQuit);
         Program.Run(2f);
-        Assert.True(Application.hasQuit);
+        Session.RunUntil(() => Application.hasQuit);
+        Assert.True(Time.time - start < 9.5f, "quit at " + (Time.time - start));
     }
 
     [Fact]
