@@ -168,7 +168,6 @@ public class JobTests
         Assert.Equal(accept ? Scenes.Game : Scenes.Loader, UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
         Assert.True(Program.Find("EntitlementText").activeInHierarchy);
         Assert.False(Application.hasQuit);
-        Program.Run(2f);
         Session.RunUntil(() => Application.hasQuit);
         Assert.True(Time.time - start < 9.5f, "quit at " + (Time.time - start));
     }
