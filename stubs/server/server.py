@@ -22,6 +22,10 @@ args = parser.parse_args()
 
 
 class Handler(BaseHTTPRequestHandler):
+    # Keeps connections open as the client expects; under HTTP/1.0 each one is closed after its
+    # response, and a client reusing it in that moment loses its next request.
+    protocol_version = "HTTP/1.1"
+
     def do_PUT(self):
         body = self.rfile.read(int(self.headers.get("Content-Length", 0))).decode("utf-8", "replace")
         entry = "PUT %s\n%s\n" % (self.path, body)
