@@ -188,16 +188,19 @@ public class CrossPromotionController : EvbeDex.SingletonBehavior<CrossPromotion
 			cacheDates = (Dictionary<string, string>)JSONParser.FromJson<Dictionary<string,string>>(PlayerPrefs.GetString(prefsCacheKey));
 		}
 
+		// Indices are gathered afresh on each load, so a reload does not repeat or keep stale ones.
+		availableBanners.Clear();
 		string urlParsed = string.Empty;
 		string type = string.Empty;
 		string url = string.Empty;
 		for(int i = 0, len = banners.Length; i < len; i++)
 		{
 
+			type = banners[i].type;
+			// Only banners of type Standard, or with an empty type, are loaded; others are skipped.
 			if(type != "Standard" && type != string.Empty)continue;
 
 			url = GetImageURL(banners[i]);
-			type = banners[i].type;
 			urlParsed = GetParsedURLName(url);
 
 			// A missing resource makes Resources.Load return null, so reading image.width throws

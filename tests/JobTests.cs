@@ -219,8 +219,13 @@ public class JobTests
             Session.RunUntil(() => Program.Find("PromotionButton") != null);
         }
         Session.Fresh(data);
+        // A banner of another type ahead of the Standard ones is skipped, and they still show.
+        var banners = TinyJson.JSONParser.FromJson<EvbeDex.PromotionBanner[]>(PlayerPrefs.GetString("CrossPromotionData")).ToList();
+        banners.Insert(0, new EvbeDex.PromotionBanner { type = "Video", locales = banners[0].locales });
+        PlayerPrefs.SetString("CrossPromotionData", TinyJson.JSONWriter.ToJson(banners.ToArray()));
         Session.Load(Scenes.Game, 3f);
         Assert.NotNull(Program.Find("PromotionButton"));
+        Assert.Equal(2, CrossPromotionController.Instance.GetNumAvailableBanner());
     }
 
     [Fact]
