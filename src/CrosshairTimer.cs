@@ -170,9 +170,10 @@ public class CrosshairTimer : EvbeDex.SingleInstanceBehavior <CrosshairTimer> {
       }
     }
 
-    // Attaches the right controller whenever its object is inactive and a right controller is
-    // connected, so it can also replace an already active left hand as the ray source.
-    if ( ! justAttached && ! rightHand.gameObject.activeSelf ) {
+    // Attaches the right controller when its object is inactive and a right controller is
+    // connected, unless the left hand is the ray source and its controller is still connected.
+    bool leftConnected = OVRInput.IsControllerConnected( OVRInput.Controller.LTrackedRemote ) || OVRInput.IsControllerConnected( OVRInput.Controller.LTouch );
+    if ( ! justAttached && ! rightHand.gameObject.activeSelf && ! ( currentActiveHand == leftHand && leftConnected ) ) {
       if ( OVRInput.IsControllerConnected( OVRInput.Controller.RTrackedRemote ) || OVRInput.IsControllerConnected( OVRInput.Controller.RTouch ) ) {
 	rightHand.gameObject.SetActive( true );
 	currentActiveHand = rightHand;
@@ -327,6 +328,8 @@ public class CrosshairTimer : EvbeDex.SingleInstanceBehavior <CrosshairTimer> {
         // sits at the object's position.
         var projected = Vector3.Project(objectToCam, tr.forward);
         glow.transform.SetPositionAndRotation(tr.position + (projected.normalized * 0.001f), tr.rotation);
+      } else {
+        glow.SetActive(false);
       }
       if (button == null) {
         glow.SetActive(false);

@@ -21,9 +21,10 @@ public class JobTests
     }
 
     [Theory]
-    [InlineData(false)]
-    [InlineData(true)]
-    public void GazeOrTriggerAutoMovesACardAndUndoTakesItBack(bool trigger)
+    [InlineData(false, false)]
+    [InlineData(true, false)]
+    [InlineData(true, true)]
+    public void GazeOrTriggerAutoMovesACardAndUndoTakesItBack(bool trigger, bool leftHanded)
     {
         Session.Fresh();
         Session.NewGame();
@@ -31,9 +32,12 @@ public class JobTests
         string before = Session.Game;
         if (trigger)
         {
-            OVRInput.connected = OVRInput.Controller.RTrackedRemote;
+            // A left-handed player with both controllers aims with the left one.
+            if (leftHanded) OVRInput.dominantHand = OVRInput.Handedness.LeftHanded;
+            OVRInput.connected = OVRInput.Controller.RTrackedRemote | (leftHanded ? OVRInput.Controller.LTrackedRemote : 0);
             Program.Run(0.1f);
             Program.Gaze("Card12d");
+            if (leftHanded) Object.FindObjectOfType<CrosshairTimer>().rightHand.transform.LookAt(Vector3.up * 10);
             Program.Run(0.2f);
             Program.Trigger();
             Program.Run(1f);
@@ -45,6 +49,7 @@ public class JobTests
         Assert.Contains("T0=13c,12d|T1=11d|", Session.Game);
         Session.Select("UndoButton", trigger ? 3.5f : 1.5f);
         Assert.Equal(before, Session.Game);
+        Assert.Null(Program.Find("CardGlow(Clone)"));
     }
 
     [Fact]

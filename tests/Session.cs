@@ -25,6 +25,7 @@ static class Session
         Reset("SoundManager", "backgroundMusicIsPlaying", false);
         LoaderGDPR.HasAccepted = false;
         OVRInput.connected = OVRInput.Controller.None;
+        OVRInput.dominantHand = OVRInput.Handedness.RightHanded;
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dataPath ?? Directory.CreateTempSubdirectory("solitaire").FullName);
         Environment.SetEnvironmentVariable("UNITY_WEB_HOST", webHost);
         PlayerPrefs.Reload();
