@@ -16,6 +16,7 @@ public class PlaceVisibilityModifier : MonoBehaviour
     public float fadeOutDuration = 4f;
     
     List<GameObject> places;
+    Coroutine fade;
 
     public void Start()
     {
@@ -47,11 +48,10 @@ public class PlaceVisibilityModifier : MonoBehaviour
         foreach (var place in places)
         {
             Renderer renderer = place.GetComponent<Renderer>();
-            // Reading renderer.material gives the renderer its own copy, named after the shared
-            // material plus (Instance). Here that copy is used only to get the name, and it is
-            // then replaced by the shared copy from the list, so all renderers that use one
-            // material fade together.
-            renderer.material = MaterialForName( renderer.material.name );
+            // The copy in the list is named after the shared material plus (Instance), as
+            // renderer.material would name its own copy; taking the name from sharedMaterial makes
+            // no copy that is thrown away. All renderers that use one material fade together.
+            renderer.material = MaterialForName( renderer.sharedMaterial.name + " (Instance)" );
         }
 
         // The objects start hidden, with alpha 0 and renderers and colliders off, until FadeIn is
@@ -124,12 +124,15 @@ public class PlaceVisibilityModifier : MonoBehaviour
     
     public void FadeIn ()
     {
-        StartCoroutine (FadeInCoroutine ());
+        // A fade still running is stopped first, so the two never set alpha and colliders at once.
+        if (fade != null) StopCoroutine (fade);
+        fade = StartCoroutine (FadeInCoroutine ());
     }
 
     public void FadeOut ()
     {
-        StartCoroutine (FadeOutCoroutine ());
+        if (fade != null) StopCoroutine (fade);
+        fade = StartCoroutine (FadeOutCoroutine ());
     }
 
     void SetAlpha (float alpha)

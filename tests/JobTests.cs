@@ -87,10 +87,14 @@ public class JobTests
     public void WinIsDetectedAnimatedAndRestarts()
     {
         Session.Fresh();
-        Session.NewGame();
-        Session.Key(KeyCode.W);
-        Session.Select("Card13h");
+        // Won while the places still fade in after the deal: the fade-out stops that fade, so their
+        // colliders stay off.
+        Session.Load(Scenes.Game, 0.1f);
+        Session.Select("Deck", 1.1f);
+        Session.Key(KeyCode.W, 0.1f);
+        Session.Select("Card13h", 4.5f);
         Assert.False(Session.State.IsPlaying);
+        Assert.DoesNotContain(Engine.AllObjects, o => o.name == "Place" && o.activeInHierarchy && o.GetComponent<Collider>().enabled);
         Assert.True(DarkTonic.MasterAudio.MasterAudio.groups["WinSound"].plays > 0);
         var view = Session.View;
         Program.Run(13f);
