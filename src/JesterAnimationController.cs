@@ -18,10 +18,10 @@ public class JesterAnimationController : MonoBehaviour {
     private Animator animator;
 
 	// Use this for initialization
-	void Start ()
+	void Awake ()
     {
-        // Other scripts reach the controller through this static field, which is set only once
-        // Start has run.
+        // Other scripts reach the controller through this static field. It is set in Awake, which
+        // runs before any Start, so their Start methods can use it.
         instance = this;
         animator = GetComponentInChildren<Animator>();
 	}

@@ -51,7 +51,7 @@ public class JesterPositionAnimator : MonoBehaviour
         allWayPoints = allWaypoints.Select(WP => WP.gameObject).ToList();
 		
 		// This line needs JesterAnimationController.instance, which is set in that controller's
-		// Start.
+		// Awake.
 		JesterAnimationController.instance.SetAnimationInteger (JesterAnimationIndex.FloatAnimation);
         progress = 1.0f;
     }
