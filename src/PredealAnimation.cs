@@ -35,6 +35,13 @@ public class PredealAnimation : MonoBehaviour
             StartCoroutine (Animate ());
         }
     }
+    private void OnDisable ()
+    {
+        // Deactivating the object kills the coroutine before it clears the flag, so it is cleared
+        // here and OnEnable starts the animation again.
+        if (!gameObject.activeInHierarchy) running = false;
+    }
+
     IEnumerator Animate ()
     {
         running = true;
