@@ -293,11 +293,12 @@ public class SolitaireView : MonoBehaviour, CardViewAnimationListener
 
     /// <summary>
     /// The editor calls this when an inspector value changes; re-laying out the cards makes spacing
-    /// tweaks show at once, and the guard skips it while the component is not active and enabled.
+    /// tweaks show at once. The guard skips it while the component is not active and enabled, and
+    /// outside play mode, where Awake has not set up the piles and deck view.
     /// </summary>
     void OnValidate()
     {
-        if (isActiveAndEnabled)
+        if (isActiveAndEnabled && Application.isPlaying)
         {
             UpdateCardPositions();
             MoveCardsToRestingPositions();

@@ -83,7 +83,7 @@ namespace EvbeDex
             string unityRuntime = Application.platform.ToString();
             return ev
                 .AddParameter("device_model", SystemInfo.deviceModel)
-                .AddParameter("platform", this.platform != null ? this.platform : unityRuntime)
+                .AddParameter("platform", !string.IsNullOrEmpty(this.platform) ? this.platform : unityRuntime)
                 .AddParameter("runtime", unityRuntime)
                 ;
         }

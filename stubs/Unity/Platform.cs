@@ -21,6 +21,7 @@ namespace UnityEngine
     public static string identifier { get; set; } = "";
     public static string productName { get; set; } = "";
     public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
+    public static bool isPlaying => true;
     public static string persistentDataPath =>
       Path.GetFullPath(Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH") ?? "persistent");
     public static event Func<bool> wantsToQuit;
