@@ -160,10 +160,11 @@ public class CrosshairTimer : EvbeDex.SingleInstanceBehavior <CrosshairTimer> {
     // L-O-O-K for a new input device.
     // Left hand trumps right hand...
     bool justAttached = false;
+    bool leftConnected = OVRInput.IsControllerConnected( OVRInput.Controller.LTrackedRemote ) || OVRInput.IsControllerConnected( OVRInput.Controller.LTouch );
     // The left controller attaches only for a left-handed user with a left controller connected;
     // justAttached then stops the right-hand check from taking over in the same frame.
     if ( ! leftHand.gameObject.activeSelf && OVRInput.GetDominantHand() == OVRInput.Handedness.LeftHanded ) {
-      if ( OVRInput.IsControllerConnected( OVRInput.Controller.LTrackedRemote ) || OVRInput.IsControllerConnected( OVRInput.Controller.LTouch ) ) {
+      if ( leftConnected ) {
 	leftHand.gameObject.SetActive( true );
 	currentActiveHand = leftHand;
 	justAttached = true;
@@ -172,7 +173,6 @@ public class CrosshairTimer : EvbeDex.SingleInstanceBehavior <CrosshairTimer> {
 
     // Attaches the right controller when its object is inactive and a right controller is
     // connected, unless the left hand is the ray source and its controller is still connected.
-    bool leftConnected = OVRInput.IsControllerConnected( OVRInput.Controller.LTrackedRemote ) || OVRInput.IsControllerConnected( OVRInput.Controller.LTouch );
     if ( ! justAttached && ! rightHand.gameObject.activeSelf && ! ( currentActiveHand == leftHand && leftConnected ) ) {
       if ( OVRInput.IsControllerConnected( OVRInput.Controller.RTrackedRemote ) || OVRInput.IsControllerConnected( OVRInput.Controller.RTouch ) ) {
 	rightHand.gameObject.SetActive( true );
@@ -332,7 +332,6 @@ public class CrosshairTimer : EvbeDex.SingleInstanceBehavior <CrosshairTimer> {
         glow.SetActive(false);
       }
       if (button == null) {
-        glow.SetActive(false);
         return false;
       } else {        
         return true;
