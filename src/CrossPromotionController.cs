@@ -185,7 +185,7 @@ public class CrossPromotionController : EvbeDex.SingletonBehavior<CrossPromotion
     {
 		if(PlayerPrefs.HasKey(prefsCacheKey))
 		{
-			cacheDates = (Dictionary<string, string>)JSONParser.FromJson<Dictionary<string,string>>(PlayerPrefs.GetString(prefsCacheKey));
+			cacheDates = JSONParser.FromJson<Dictionary<string,string>>(PlayerPrefs.GetString(prefsCacheKey));
 		}
 
 		// Indices are gathered afresh on each load, so a reload does not repeat or keep stale ones.
@@ -239,7 +239,7 @@ public class CrossPromotionController : EvbeDex.SingletonBehavior<CrossPromotion
 
 				string path = GetFilePath(url);
 				cacheDates[urlParsed] = DateTime.Now.ToString();
-				byte[] bytes = (byte[])imageDownloader.downloadHandler.data;
+				byte[] bytes = imageDownloader.downloadHandler.data;
 				sprites[url] = GetSprite(bytes);
 				// Files are named by GetParsedURLName, so the next load finds this image through
 				// GetFilePath.

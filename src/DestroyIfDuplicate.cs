@@ -37,7 +37,7 @@ public class DestroyIfDuplicate : MonoBehaviour
     if (isAllowedInstance)
     {
       Debug.LogFormat("Removed the one and only instance of {0}", this);
-      bool deleted = existingObjects.Remove(uniqueKey);
+      existingObjects.Remove(uniqueKey);
     }
   }
 

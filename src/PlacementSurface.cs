@@ -81,9 +81,7 @@ public class PlacementSurface : MonoBehaviour
         // Shows the cast in the Scene view for 600 seconds.
         Debug.DrawRay( ray.origin, ray.direction, Color.cyan, 600.0f );
 
-        bool result0 = GetPositionFromRay( ray, ref result );
-        
-        return result0;
+        return GetPositionFromRay( ray, ref result );
     }
 
     /// <summary>

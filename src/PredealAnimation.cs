@@ -61,7 +61,7 @@ public class PredealAnimation : MonoBehaviour
         float cardCounter = 0f;
         foreach (var kvp in deckView.CardViews)
         {
-            CardView card = kvp.Value as CardView;
+            CardView card = kvp.Value;
             // For example, with the defaults card 10 starts 0.05 s after the first card but still
             // ends at stopTime, so later cards have a slightly shorter bounce.
             float adjustedStart = startTime + cardCounter * delayBetweenCard;

@@ -137,8 +137,7 @@ public class PromotionButton : GazeButton
       return;
     }
     promotionContent.gameObject.SetActive(true);
-    var t = Tracking.Track("nav_xpromo_open");
-    t.Submit();
+    Tracking.Track("nav_xpromo_open").Submit();
 
     EvbeDex.SingletonBehavior<CrossPromotionController>.Instance.SkipNextAnimation = true;
     EvbeDex.SingletonBehavior<CrossPromotionController>.Instance.UpdateBanner(promotionContent, 1);
@@ -168,8 +167,7 @@ public class PromotionButton : GazeButton
     {
       return;
     }
-    var t = Tracking.Track("nav_xpromo_quit");
-    t.Submit();
+    Tracking.Track("nav_xpromo_quit").Submit();
     StartCoroutine(AnimateContract());
   }
 

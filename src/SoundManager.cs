@@ -267,8 +267,7 @@ public class SoundManager : MonoBehaviour
 
     int GetCurrentBackgroundMusicIndex()
     {
-        int oldMusicIndex = PlayerPrefs.GetInt(BackgroundMusicIndexKey);
-        return oldMusicIndex;
+        return PlayerPrefs.GetInt(BackgroundMusicIndexKey);
     }
 
     void SetCurrentBackgroundMusicIndex(int index)

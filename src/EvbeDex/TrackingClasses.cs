@@ -374,7 +374,7 @@ namespace EvbeDex {
 			using(UnityWebRequest request = UnityWebRequest.Put(url, payload)) {
 				yield return request.SendWebRequest();
 				// Only 200 counts as success; any other response code marks the send as failed.
-				if(request.responseCode == (long)200) {
+				if(request.responseCode == 200) {
 					lastSendFailed = false;
 					// After a run of failures, reports the run length, the last failing code and
 					// the batch that got through.
