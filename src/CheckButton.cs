@@ -10,33 +10,29 @@ using EvbeDex;
 public class CheckButton : GazeButton
 {
 	private GameObject CheckMark;
-	private GameObject AcceptButton;
+	private GameObject EnabledAcceptButton;
 	private GameObject DisabledAcceptButton;
 	private PulsateScale Scaler;
 	private bool isChecked;
 
 
-	public CheckButton()
-	{
-	}
-
 	private void Start()
 	{
         CheckMark = EvbeDex.Find.ChildByName(this, "CheckMark");
-        AcceptButton = GameObject.Find("EnabledAcceptButton");
+        EnabledAcceptButton = GameObject.Find("EnabledAcceptButton");
         DisabledAcceptButton = GameObject.Find("DisabledAcceptButton");
         Scaler = GetComponent<PulsateScale>();
         isChecked = false;
         // The enabled accept button starts hidden, so consent cannot be given before the box is
         // checked.
-        AcceptButton.SetActive(false);
+        EnabledAcceptButton.SetActive(false);
         CheckMark.SetActive(false);
 	}
 
     public override GazeButton.PostSelectAction OnSelect(GameObject obj)
     {
         isChecked = !isChecked;
-        AcceptButton.SetActive(isChecked);
+        EnabledAcceptButton.SetActive(isChecked);
         DisabledAcceptButton.SetActive(!isChecked);
         CheckMark.SetActive(isChecked);
         // Disabling PulsateScale also restores the original scale, through its OnDisable.

@@ -48,7 +48,6 @@ public class DeckView : MonoBehaviour {
 	void CreateCardObjects() {
 		// Create cards and put them all together at
 		// the start of the game
-		int index = 0;
 		foreach (Card card in deck.Cards)
 		{
 			GameObject cardObject = GameObject.Instantiate(cardTemplate);
@@ -62,7 +61,6 @@ public class DeckView : MonoBehaviour {
 			cardView.SetCard(card);
 
 			cardViews[card] = cardView;
-			index++;
 		}
 
 		PositionCardsForStart();

@@ -20,10 +20,7 @@ public class DestroyIfDuplicate : MonoBehaviour
   private void Awake()
   {
     isAllowedInstance = existingObjects.Add(uniqueKey);
-    if (isAllowedInstance)
-    {
-    }
-    else
+    if (!isAllowedInstance)
     {
       Debug.LogFormat("Duplicate instance of {0} - destroying it", this);
       DestroyImmediate(this.gameObject);

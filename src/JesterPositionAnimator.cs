@@ -47,8 +47,8 @@ public class JesterPositionAnimator : MonoBehaviour
         {
                   Debug.LogError("No jester animation waypoint parent game object assigned");
         }
-        AnimationWaypoint[] allWaypoints = waypointParentGameobject.GetComponentsInChildren<AnimationWaypoint>();
-        allWayPoints = allWaypoints.Select(WP => WP.gameObject).ToList();
+        AnimationWaypoint[] waypoints = waypointParentGameobject.GetComponentsInChildren<AnimationWaypoint>();
+        allWayPoints = waypoints.Select(waypoint => waypoint.gameObject).ToList();
 		
 		// This line needs JesterAnimationController.instance, which is set in that controller's
 		// Awake.

@@ -60,14 +60,14 @@ public class TableauPile : PileOfCards
 	public override List<Card> AllCardsBelongingToCard (Card card)
 	{
 		var result = new List<Card> ();
-		bool isTrue = false;
+		bool cardFound = false;
 
 		foreach (Card theCard in Cards) {
-			// isTrue latches once the card is found, so the result is that card plus every card
+			// cardFound latches once the card is found, so the result is that card plus every card
 			// above it. A card not in the pile gives an empty list.
-			isTrue |= (card == theCard);
+			cardFound |= (card == theCard);
 	
-			if (isTrue) {
+			if (cardFound) {
 				result.Add (theCard);
 			}
 		}
