@@ -185,8 +185,7 @@ public class CrosshairTimer : EvbeDex.SingleInstanceBehavior <CrosshairTimer> {
     if ( ! justAttached && ( rightHand.gameObject.activeSelf || leftHand.gameObject.activeSelf ) ) {
       if ( ! OVRInput.IsControllerConnected( OVRInput.Controller.RTrackedRemote )
 	   && ! OVRInput.IsControllerConnected( OVRInput.Controller.RTouch )
-	   && ! OVRInput.IsControllerConnected( OVRInput.Controller.LTrackedRemote ) 
-	   && ! OVRInput.IsControllerConnected( OVRInput.Controller.LTouch ) ) {
+	   && ! leftConnected ) {
 	rightHand.gameObject.SetActive( false );
 	leftHand.gameObject.SetActive( false );
 	currentActiveHand = null;
